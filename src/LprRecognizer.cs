@@ -36,6 +36,7 @@ namespace LprWrapperSharp
             else
             {
                 pv1 = global::Norrovia.Lpr.Global.delete(num, 1);
+                this.m_pRecognizer = null;
             }
         }
 

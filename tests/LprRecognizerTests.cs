@@ -33,6 +33,7 @@ public class LprRecognizerTests
         Assert.InRange(plates[0].Location.Y, 15, 40);
         Assert.InRange(plates[1].Location.Y, 115, 140);
         Assert.Single(recognizer.RecogImage(Plates(), 1));
+        recognizer.Dispose(); recognizer.Dispose();
     }
 
     [Fact]
