@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using LprWrapperSharp;
 using Norrovia.Lpr;
 using System.Drawing;
 namespace LprWrapperSharp
@@ -128,7 +127,7 @@ namespace LprWrapperSharp
         unsafe public void SetCharacterPriority(String Characters)
         {
 
-            System.IntPtr ptr = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(Characters);
+            IntPtr ptr = Marshal.StringToHGlobalAnsi(Characters);
 
             // Native call takes a null-terminated ANSI string, so the characters go through the
             // system ANSI code page into unmanaged memory.
