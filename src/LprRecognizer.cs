@@ -26,15 +26,9 @@ namespace LprWrapperSharp
 
         private unsafe void sealed_dispose()
         {
-            global::Norrovia.Lpr.CLprRecognizer* num = this.m_pRecognizer;
-            void* pv1;
-            if (num == null)
+            if (this.m_pRecognizer != null)
             {
-                pv1 = null;
-            }
-            else
-            {
-                pv1 = global::Norrovia.Lpr.Global.delete(num, 1);
+                global::Norrovia.Lpr.Global.delete(this.m_pRecognizer, 1);
                 this.m_pRecognizer = null;
             }
         }
