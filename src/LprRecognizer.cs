@@ -15,9 +15,9 @@ namespace LprWrapperSharp
         /// <summary>
         /// Native resources are released only when called with true, as Dispose() does.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool n)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (n)
+            if (disposing)
             {
                 sealed_dispose();
 
