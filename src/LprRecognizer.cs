@@ -128,10 +128,10 @@ namespace LprWrapperSharp
             global::Norrovia.Lpr.Global.SetCharacterPriority(m_pRecognizer, ((sbyte*)ptr.ToPointer()));
             
         }
-        private void CheckResult(Int32 n)
+        private void CheckResult(Int32 status)
         {
             // A native status of 0 is success; any other value throws.
-            if (n != 0)
+            if (status != 0)
             {
                 throw new Exception("function call failed");
             }
